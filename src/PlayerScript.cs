@@ -286,6 +286,7 @@ public class PlayerScript : MonoBehaviour
             {
                 Debug.Log("Player " + transform.position + " " + transform.GetChild(0).rotation.eulerAngles);
                 Debug.Log("Cam " + transform.GetChild(0).GetChild(0).position + " " + transform.GetChild(0).GetChild(0).rotation.eulerAngles);
+                SavePhoto();
             }
         }
 
