@@ -30,6 +30,7 @@ public static class Program
         Engine.AddScene(1, Scenes.Level);
         Engine.quit = false;
         Engine.Load(0);
+        Engine.Frame();
     }
 
     public static void Command(string line)
@@ -75,8 +76,8 @@ public static class Program
                 var view = Controller()?.transform.GetChild(0);
                 if (look != null && view != null)
                 {
-                    Vector3 d = look.transform.position - view.position;
-                    Face(MathF.Atan2(d.x, d.z) * 180 / MathF.PI, -MathF.Atan2(d.y, MathF.Sqrt(d.x * d.x + d.z * d.z)) * 180 / MathF.PI);
+                    view.LookAt(look.transform.position);
+                    Face(view.rotation.eulerAngles.y, view.rotation.eulerAngles.x);
                 }
                 break;
             case "show":
