@@ -9,6 +9,7 @@ public class ObjectTextPopup : MonoBehaviour {
 	public GameObject poptext;
 	public GameObject thoughtTextPrefab;
 	GameObject poptext2;
+	GameObject poptextTarget;
 	float forwardMultiplier = 5.00f;
 	float lookTimer;
 	GameObject lookTarget;
@@ -80,7 +81,8 @@ public class ObjectTextPopup : MonoBehaviour {
 
 	/// <summary>
 	/// Keeps one popup at a time in poptext. The target's popUpTextExists flag records whether its
-	/// label is shown, and each call while looking at it marks the popup as lookedAt.
+	/// label is shown, and each call while looking at it marks the popup as lookedAt, if the popup
+	/// was made for it (poptextTarget).
 	/// </summary>
 	void CreatePopUpText(GameObject hitInfo)
 	{
@@ -101,8 +103,9 @@ public class ObjectTextPopup : MonoBehaviour {
 				poptext.GetComponent<TextFacingCamera>().textToDisplay = hitInfo.transform.GetComponent<PickUpAbleScript>().nameOfObject;
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<PickUpAbleScript>().image1;
 				hitInfo.transform.GetComponent<PickUpAbleScript>().popUpTextExists = true;
+				poptextTarget = hitInfo;
 			}
-			else if(hitInfo.transform.GetComponent<PickUpAbleScript>().popUpTextExists == true && poptext != null)
+			else if(hitInfo.transform.GetComponent<PickUpAbleScript>().popUpTextExists == true && poptext != null && poptextTarget == hitInfo)
 			{
 				poptext.GetComponent<TextFacingCamera>().lookedAt = true;
 			
@@ -134,8 +137,9 @@ public class ObjectTextPopup : MonoBehaviour {
 				poptext2.transform.parent = poptext.transform;
 				
 				hitInfo.transform.GetComponent<PushAbleScript>().popUpTextExists = true;
+				poptextTarget = hitInfo;
 			}
-			else if(hitInfo.transform.GetComponent<PushAbleScript>().popUpTextExists == true && poptext != null)
+			else if(hitInfo.transform.GetComponent<PushAbleScript>().popUpTextExists == true && poptext != null && poptextTarget == hitInfo)
 			{
 				poptext.GetComponent<TextFacingCamera>().lookedAt = true;
 				poptext2.GetComponent<TextFacingCamera>().lookedAt = true;
@@ -154,8 +158,9 @@ public class ObjectTextPopup : MonoBehaviour {
 				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity) as GameObject;
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<SwitchScript>().image1;
 				hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists = true;
+				poptextTarget = hitInfo;
 			}
-			else if(hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists == true && poptext != null)
+			else if(hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists == true && poptext != null && poptextTarget == hitInfo)
 			{
 				poptext.GetComponent<TextFacingCamera>().lookedAt = true;
 				if(hitInfo.transform.GetComponent<SwitchScript>().isOn)
@@ -179,8 +184,9 @@ public class ObjectTextPopup : MonoBehaviour {
 				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity) as GameObject;
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<SwitchScript>().image1;
 				hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists = true;
+				poptextTarget = hitInfo;
 			}
-			else if(hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists == true && poptext != null)
+			else if(hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists == true && poptext != null && poptextTarget == hitInfo)
 			{
 				poptext.GetComponent<TextFacingCamera>().lookedAt = true;
 				if(hitInfo.transform.GetComponent<SwitchScript>().isOn == false)

@@ -87,6 +87,7 @@ public class PickUpAbleScript : MonoBehaviour {
 	{
 		pickedUp = true;
 		dropped = false;
+		hitSomething = false;
 		GetComponent<Rigidbody>().isKinematic = true;
 		counter = 0;
 		counter2 = 0;

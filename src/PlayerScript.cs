@@ -528,9 +528,11 @@ public class PlayerScript : MonoBehaviour
         crop.SetPixels(screenShot.GetPixels(resWidth / 2 - newHeight / 2, resWidth / 2 - newHeight / 2, newHeight, newHeight));
 
         // The active render texture and the camera target are cleared so that later rendering goes
-        // back to the screen.
+        // back to the screen; the render texture and the full read-back are then freed.
         RenderTexture.active = null;
         cam2.targetTexture = null;
+        Destroy(rt);
+        Destroy(screenShot);
 
         crop.Apply();
         lastPhoto = crop;

@@ -105,9 +105,8 @@ public class PolaroidLevelScript : MonoBehaviour
 
 
         camRot = new Vector3(ClampRotationValues(player.transform.GetChild(0).transform.rotation.eulerAngles.x), ClampRotationValues(player.transform.GetChild(0).transform.rotation.eulerAngles.y), ClampRotationValues(player.transform.GetChild(0).transform.rotation.eulerAngles.z));
-        float distRot = Vector3.Distance(camRot, playerRotation);
-        // This works on the distance between the angle vectors and does not wrap each angle. For
-        // example, 355 against 5 on y gives a distance of 350 and fails.
+        // Each angle's difference is wrapped first, so 355 against 5 on y counts as 10.
+        float distRot = new Vector3(Mathf.DeltaAngle(camRot.x, playerRotation.x), Mathf.DeltaAngle(camRot.y, playerRotation.y), Mathf.DeltaAngle(camRot.z, playerRotation.z)).magnitude;
         while (distRot > 359f)
         {
             distRot = distRot - 360;
@@ -222,7 +221,7 @@ public class PolaroidLevelScript : MonoBehaviour
         transform.parent = null;
         GetComponent<MeshRenderer>().enabled = true;
         completedPolaroidPhoto.GetComponent<Renderer>().materials[1].SetTexture("_MainTex", finishedPhoto);
-        completedPolaroidPhoto.GetComponent<Renderer>().materials[1].SetColor("_MainTex", Color.white);
+        completedPolaroidPhoto.GetComponent<Renderer>().materials[1].SetColor("_Color", Color.white);
         completedPolaroidPhoto.GetComponent<MeshRenderer>().enabled = true;
     }
 }

@@ -18,8 +18,8 @@ public class SwitchScript : MonoBehaviour {
   {
     if(startOn)
     {
-      // Toggles from the serialized isOn, so the target ends active only if isOn started false;
-      // isOn is then forced true regardless.
+      // Toggles from off, so the target ends active and isOn true.
+      isOn = false;
       ToggleSwitch();
       isOn = true;
     }

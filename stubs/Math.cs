@@ -115,6 +115,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Abs(float f) => Math.Abs(f);
+        // The shortest turn from current to target, in -180 to 180.
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static float MoveTowards(float current, float target, float maxDelta) =>
             Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;

@@ -91,6 +91,11 @@ public class JobTests
         Play("wait 0.2");
         Assert.True(box.GetComponent<Rigidbody>().isKinematic);
         Assert.False(Get<Canvas>("Canvas_InteractWithPhysicsObject").enabled);
+
+        // A touch while it rests does not drop it at once on the next pickup.
+        Find("Block").transform.position = box.position;
+        Play("wait 1", "lookat Box", "press Fire1", "wait 0.1");
+        Assert.Same(view, box.parent);
     }
 
     [Fact]
@@ -174,6 +179,10 @@ public class JobTests
         Play("lookat Box", "wait 2");
         Assert.NotNull(Find("Label(Clone)"));
         Assert.Null(Find("Thought(Clone)"));
+
+        // Back on an object whose label went, while another's shows: its own label comes.
+        Play("go 0.5 4", "lookat Block", "wait 0.5", "lookat Lever", "wait 0.5", "lookat Block", "wait 0.5");
+        Assert.Equal("Block", Get<TextMesh>("Label(Clone)").text);
     }
 
     [Fact]

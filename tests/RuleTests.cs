@@ -48,6 +48,7 @@ public class RuleTests
         Assert.False(polaroid.completed);
 
         Assert.True(Check(() => { }));
+        Assert.True(Check(() => player.rotation = Quaternion.Euler(-3, -3, 0)));
         Assert.False(Check(() => lever.isOn = false));
         Assert.True(polaroid.completed);
 
