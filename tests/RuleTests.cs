@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-/// <summary>The rules that the jobs rest on.</summary>
+/// <summary>The rules that the player's actions rest on.</summary>
 public class RuleTests
 {
     [Fact]

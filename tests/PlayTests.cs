@@ -8,11 +8,11 @@ using UnityStandardAssets.ImageEffects;
 using Xunit;
 using static Game;
 
-/// <summary>One test a job, J1 to J9, played as a player would.</summary>
-public class JobTests
+/// <summary>One test for each thing the player can do, played as a player would.</summary>
+public class PlayTests
 {
     [Fact]
-    public void J1_MenuStartsTheLevelOnceAndQuitsOnce()
+    public void MenuStartsTheLevelOnceAndQuitsOnce()
     {
         Menu();
         var menu = Get<MenuButtonClick>("Menu");
@@ -27,7 +27,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J2_TheIntroPlaysOnceThenTheLoopLoops()
+    public void TheIntroPlaysOnceThenTheLoopLoops()
     {
         Level();
         var music = Get<AudioSource>("Music");
@@ -41,7 +41,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J3_FadeThoughtsTutorialAndEnding()
+    public void FadeThoughtsTutorialAndEnding()
     {
         Level();
         Play("wait 1");
@@ -74,7 +74,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J4_TheBoxIsCarriedTurnedAndDropped()
+    public void TheBoxIsCarriedTurnedAndDropped()
     {
         Level();
         var box = Find("Box").transform;
@@ -99,7 +99,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J5_TheBlockIsPushedAndPulledAStep()
+    public void TheBlockIsPushedAndPulledAStep()
     {
         Level();
         var block = Find("Block").transform;
@@ -110,7 +110,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J6_TheLeverTogglesItsTargetAndTilts()
+    public void TheLeverTogglesItsTargetAndTilts()
     {
         Level();
         var lever = Get<SwitchScript>("Lever");
@@ -125,7 +125,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J7_APhotoFromTheRightSpotCompletesThePolaroid()
+    public void APhotoFromTheRightSpotCompletesThePolaroid()
     {
         Level();
         var polaroid = Get<PolaroidLevelScript>("Polaroid0");
@@ -161,7 +161,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J8_LabelsRiseAndGoAndAThoughtShowsOnce()
+    public void LabelsRiseAndGoAndAThoughtShowsOnce()
     {
         Level();
         Play("go 2 1.5", "lookat Box", "wait 0.5");
@@ -186,7 +186,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J9_LevelCreationFramesLogsAndSavesEachShot()
+    public void LevelCreationFramesLogsAndSavesEachShot()
     {
         Level(levelCreation: true);
         File.WriteAllBytes(Application.dataPath + "/SavedScreenshots/Screenshot0.png", new byte[0]);
