@@ -67,7 +67,7 @@ public class ObjectTextPopup : MonoBehaviour {
 						// random offset of up to 0.5 keeps thoughts from stacking.
 						if(hit.transform.GetComponent<ThoughtTextTriggerScript>().textSpawned == false)
 						{
-							GameObject thoughtsText = Instantiate(thoughtTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier + Random.insideUnitSphere * 0.5f, Quaternion.identity) as GameObject;
+							GameObject thoughtsText = Instantiate(thoughtTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier + Random.insideUnitSphere * 0.5f, Quaternion.identity);
 							thoughtsText.GetComponent<TextFacingCamera1>().textToDisplay = hit.transform.GetComponent<ThoughtTextTriggerScript>().text;
 							hit.transform.GetComponent<ThoughtTextTriggerScript>().textSpawned = true;
 						}
@@ -99,7 +99,7 @@ public class ObjectTextPopup : MonoBehaviour {
 			}
 			else if(hitInfo.transform.GetComponent<PickUpAbleScript>().popUpTextExists == false && poptext == null)
 			{
-				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity) as GameObject;
+				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity);
 				poptext.GetComponent<TextFacingCamera>().textToDisplay = hitInfo.transform.GetComponent<PickUpAbleScript>().nameOfObject;
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<PickUpAbleScript>().image1;
 				hitInfo.transform.GetComponent<PickUpAbleScript>().popUpTextExists = true;
@@ -121,7 +121,7 @@ public class ObjectTextPopup : MonoBehaviour {
 			{
 				poptext = Instantiate(PopUpTextPrefab, 
 				                      GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, 
-				                      Quaternion.identity) as GameObject;
+				                      Quaternion.identity);
 				poptext.GetComponent<TextFacingCamera>().textToDisplay = hitInfo.transform.GetComponent<PushAbleScript>().nameOfObject;
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<PushAbleScript>().image1;
 				
@@ -130,7 +130,7 @@ public class ObjectTextPopup : MonoBehaviour {
 				poptext2 = Instantiate(PopUpTextPrefab, 
 				                       GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier
 				                           +transform.up*-0.5f, 
-				                       Quaternion.identity) as GameObject;
+				                       Quaternion.identity);
 				poptext2.GetComponent<TextFacingCamera>().textToDisplay = hitInfo.transform.GetComponent<PushAbleScript>().nameOfObject2;
 				poptext2.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<PushAbleScript>().image2;
 				
@@ -155,7 +155,7 @@ public class ObjectTextPopup : MonoBehaviour {
 			// isOn, with textpopup1 for on and textpopup2 for off.
 			if (hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists == false && poptext == null)
 			{
-				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity) as GameObject;
+				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity);
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<SwitchScript>().image1;
 				hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists = true;
 				poptextTarget = hitInfo;
@@ -181,7 +181,7 @@ public class ObjectTextPopup : MonoBehaviour {
 		case 11:
 			if (hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists == false && poptext == null)
 			{
-				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity) as GameObject;
+				poptext = Instantiate(PopUpTextPrefab, GetComponent<Camera>().transform.position + transform.forward * forwardMultiplier, Quaternion.identity);
 				poptext.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = hitInfo.transform.GetComponent<SwitchScript>().image1;
 				hitInfo.transform.GetComponent<SwitchScript>().popUpTextExists = true;
 				poptextTarget = hitInfo;

@@ -204,11 +204,9 @@ public class PlayerScript : MonoBehaviour
                 // there is a 0.25 s hold before the view switches to the aiming camera.
                 polaroidCameraObject.localRotation = Quaternion.RotateTowards(polaroidCameraObject.localRotation, Quaternion.identity, 100f * Time.deltaTime);
 
-                Quaternion temp = polaroidCameraObject.localRotation;
-
                 // The euler angles are compared to zero, so this only ends when each angle reads
                 // near 0 and not near 360.
-                if ((Vector3.Distance(temp.eulerAngles, Vector3.zero) < 0.1f) && (!polMoveComplete))
+                if ((Vector3.Distance(polaroidCameraObject.localRotation.eulerAngles, Vector3.zero) < 0.1f) && (!polMoveComplete))
                 {
                     polMoveComplete = true;
                     polAnimationTimer = Time.time + 0.25f;
@@ -242,9 +240,7 @@ public class PlayerScript : MonoBehaviour
                     //lowling camera out of polaroid
                     polaroidCameraObject.localRotation = Quaternion.RotateTowards(polaroidCameraObject.localRotation, Quaternion.Euler(new Vector3(65, 0, 0)), 100f * Time.deltaTime);
 
-                    Quaternion temp = polaroidCameraObject.localRotation;
-
-                    if (Vector3.Distance(temp.eulerAngles, new Vector3(65, 0, 0)) < 0.1f)
+                    if (Vector3.Distance(polaroidCameraObject.localRotation.eulerAngles, new Vector3(65, 0, 0)) < 0.1f)
                     {
                         takingPhotoMode = false;
                         TogglePolaroidCameraVisibility(false);
