@@ -21,9 +21,9 @@ public class PlayerScript : MonoBehaviour
     /// </summary>
     public Transform pickUpTarget;
     Quaternion pickUpTargetRotation;
-    Camera cam1;
-    Camera cam2;
-    Camera cam3;
+    Camera viewCamera;
+    Camera photoCamera;
+    Camera aimingCamera;
     Transform polaroidCameraObject;
     bool polaroidAnimationPlaying;
     bool polMoveComplete;
@@ -56,9 +56,9 @@ public class PlayerScript : MonoBehaviour
     {
         // The child order under the first child is assumed fixed: 0 is the photo camera, 1 the
         // camera used while aiming, 2 the polaroid camera model, 3 the printed photo.
-        cam1 = transform.GetChild(0).GetComponent<Camera>();
-        cam2 = transform.GetChild(0).GetChild(0).GetComponent<Camera>();
-        cam3 = transform.GetChild(0).GetChild(1).GetComponent<Camera>();
+        viewCamera = transform.GetChild(0).GetComponent<Camera>();
+        photoCamera = transform.GetChild(0).GetChild(0).GetComponent<Camera>();
+        aimingCamera = transform.GetChild(0).GetChild(1).GetComponent<Camera>();
         polaroidCameraObject = transform.GetChild(0).GetChild(2).transform;
         lastPolaroid = transform.GetChild(0).GetChild(3).transform;
         speechUI = GameObject.Find("Canvas_Speech&Pointer").GetComponent<Canvas>();
@@ -215,8 +215,8 @@ public class PlayerScript : MonoBehaviour
                 if ((polMoveComplete) && (Time.time > polAnimationTimer))
                 {
                     takingPhotoMode = true;
-                    cam1.enabled = false;
-                    cam3.enabled = true;
+                    viewCamera.enabled = false;
+                    aimingCamera.enabled = true;
                     TogglePolaroidCameraVisibility(false);
                     polaroidAnimationPlaying = false;
                 }
@@ -229,8 +229,8 @@ public class PlayerScript : MonoBehaviour
                 if (!polMoveComplete)
                 {
                     polMoveComplete = true;
-                    cam1.enabled = true;
-                    cam3.enabled = false;
+                    viewCamera.enabled = true;
+                    aimingCamera.enabled = false;
                     polAnimationTimer = Time.time + 0.25f;
                 }
 
@@ -257,7 +257,7 @@ public class PlayerScript : MonoBehaviour
         // again right after the shot plays the lowering sequence.
         if (takingPhotoMode && (!polaroidAnimationPlaying) && (Input.GetButtonDown("Fire1")))
         {
-            cam2.enabled = true;
+            photoCamera.enabled = true;
             TakePicture();
             AudioSource.PlayClipAtPoint(cameraSound, transform.position);
 
@@ -509,8 +509,8 @@ public class PlayerScript : MonoBehaviour
     {
         int resWidth = 1024;
         RenderTexture rt = new RenderTexture(resWidth, resWidth, 24);
-        cam2.targetTexture = rt;
-        cam2.Render();
+        photoCamera.targetTexture = rt;
+        photoCamera.Render();
         RenderTexture.active = rt;
         Texture2D screenShot = new Texture2D(resWidth, resWidth, TextureFormat.RGB24, false);
         screenShot.ReadPixels(new Rect(0, 0, resWidth, resWidth), 0, 0);
@@ -526,7 +526,7 @@ public class PlayerScript : MonoBehaviour
         // The active render texture and the camera target are cleared so that later rendering goes
         // back to the screen; the render texture and the full read-back are then freed.
         RenderTexture.active = null;
-        cam2.targetTexture = null;
+        photoCamera.targetTexture = null;
         Destroy(rt);
         Destroy(screenShot);
 
@@ -534,7 +534,7 @@ public class PlayerScript : MonoBehaviour
         lastPhoto = crop;
 
         lastPolaroid.GetComponent<Renderer>().materials[1].SetTexture("_MainTex", crop);
-        cam2.enabled = false;
+        photoCamera.enabled = false;
     }
 
     void SavePhoto()
