@@ -10,14 +10,14 @@ public class GameModeScript : MonoBehaviour {
 	public GameObject[] textMeshes;
 	public PolaroidLevelScript[] polaroids;
 	public PlayerScript playerReference;
-	int counter;
-	bool doOnce1;
+	int tutorialStep;
+	bool polaroidsUnlocked;
 	public Transform endingPlaneRef;
 	public SwitchScript doorRef;
 	bool doorOpened;
 	Canvas speechUI;
 	bool start;
-	int counter2;
+	int thoughtStep;
 	float thoughtTimer;
 	float gameEndTimer;
 	bool gameEnd;
@@ -51,14 +51,14 @@ public class GameModeScript : MonoBehaviour {
 	{	
 
 	//the text script conductor
-		switch(counter)
+		switch(tutorialStep)
 		{
 		// Tutorial step 0 hides text meshes 0 and 1 and shows 2 and 3 once a polaroid is selected.
 		// Step 1 swaps to 4 and 5 when photo mode starts, and step 2 does nothing.
 		case 0:
 			if(playerReference.selectedPolaroid != null)
 			{
-				counter++;
+				tutorialStep++;
 				textMeshes[0].SetActive(false);
 				textMeshes[1].SetActive(false);
 				textMeshes[2].SetActive(true);
@@ -68,7 +68,7 @@ public class GameModeScript : MonoBehaviour {
 		case 1:
 			if (playerReference.takingPhotoMode)
 			{
-				counter ++;
+				tutorialStep ++;
 				textMeshes[2].SetActive(false);
 				textMeshes[3].SetActive(false);
 				textMeshes[4].SetActive(true);
@@ -79,10 +79,10 @@ public class GameModeScript : MonoBehaviour {
 			break;
 		}
 
-		// The doOnce1 flag makes the activation run only once, even though completed stays true.
-		if(doOnce1 == false && polaroids[0].completed)
+		// polaroidsUnlocked makes the activation run only once, even though completed stays true.
+		if(polaroidsUnlocked == false && polaroids[0].completed)
 		{
-			doOnce1 = true;
+			polaroidsUnlocked = true;
 			polaroids[1].gameObject.SetActive(true);
 			polaroids[2].gameObject.SetActive(true);
 			polaroids[3].gameObject.SetActive(true);
@@ -122,8 +122,8 @@ public class GameModeScript : MonoBehaviour {
 			{
 				// Only red is read, so the text turns grey from its red channel. Its alpha rises
 				// at 0.4 per second.
-				float blickBlak = speechUI.transform.GetChild(1).GetChild(0).GetComponent<Text>().color.r;
-				speechUI.transform.GetChild(1).GetChild(0).GetComponent<Text>().color = new Color (blickBlak,blickBlak,blickBlak, Mathf.MoveTowards(speechUI.transform.GetChild(1).GetChild(0).GetComponent<Text>().color.a, 1.0f, 0.4f*Time.deltaTime));
+				float endTextGrey = speechUI.transform.GetChild(1).GetChild(0).GetComponent<Text>().color.r;
+				speechUI.transform.GetChild(1).GetChild(0).GetComponent<Text>().color = new Color (endTextGrey,endTextGrey,endTextGrey, Mathf.MoveTowards(speechUI.transform.GetChild(1).GetChild(0).GetComponent<Text>().color.a, 1.0f, 0.4f*Time.deltaTime));
 			}
 		}
 	}
@@ -139,7 +139,7 @@ public class GameModeScript : MonoBehaviour {
 	}
 
 	//the thoughts test
-		switch(counter2)
+		switch(thoughtStep)
 		{
 		// The thoughts run whether or not start is set, so they can appear during the intro fade.
 		case 0:
@@ -147,7 +147,7 @@ public class GameModeScript : MonoBehaviour {
 			{
 				thoughtTimer = Time.time + 6.0f;
 				playerReference.ThoughtsInMyHead("What is this place?");
-				counter2++;
+				thoughtStep++;
 			}
 			break;
 		case 1:
@@ -155,7 +155,7 @@ public class GameModeScript : MonoBehaviour {
 			{
 				thoughtTimer = Time.time + 6.0f;
 				playerReference.ThoughtsInMyHead("How do I get out of here?");
-				counter2++;
+				thoughtStep++;
 			}
 			break;
 		case 2:
